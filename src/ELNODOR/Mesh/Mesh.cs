@@ -312,10 +312,10 @@ namespace ELNODOR.Mesh
                     else
                     {
                         writer.Write(SectionsNameID);
-                        // With no names, a 16-byte placeholder chunk body is written exactly as
-                        // these literals are.
-                        writer.Write(0x8000000);
-                        writer.Write(0x1000000);
+                        // With no names, a placeholder chunk of length 8 is written: one section
+                        // whose name is empty.
+                        writer.Write(8);
+                        writer.Write(1);
                         writer.Write(0);
                     }
 
