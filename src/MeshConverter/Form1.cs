@@ -186,9 +186,8 @@ namespace MeshConverter
       string fileEnd;
 
 
-      // A length of exactly 3 passes this check but ReadByte at position 3 then hits end of stream
-      // and throws.
-      if (file.Length >= 3)
+      // The version byte at position 3 exists only when the file is longer than 3 bytes.
+      if (file.Length > 3)
       {
         file.Position = 3; //skip origin
         byte Header = r.ReadByte();
@@ -308,7 +307,7 @@ namespace MeshConverter
       FileStream file = new FileStream(strFilename, FileMode.Open);
       BinaryReader r = new BinaryReader(file, Encoding.Default);
 
-      if (file.Length >= 3)
+      if (file.Length > 3)
       {
         file.Position = 3; //skip origin
         byte Header = r.ReadByte();
@@ -342,14 +341,12 @@ namespace MeshConverter
                 // write old data
                 byte[] MeshData = m.GetBytes();
                 File.WriteAllBytes(strFilename, MeshData);
+                MessageBox.Show("Successfully converted mesh: " + strFilename, "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
               }
               catch (Exception ex)
               {
                 MessageBox.Show("Something went wrong while parsing the mesh data!\n\n Error: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
               }
-
-              // Shown even after the catch above reported a failure.
-              MessageBox.Show("Successfully converted mesh: " + strFilename, "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
             }
             break;
@@ -375,13 +372,12 @@ namespace MeshConverter
                 // write old data
                 byte[] MeshData = m.GetBytes();
                 File.WriteAllBytes(strFilename, MeshData);
+                MessageBox.Show("Successfully converted mesh: " + strFilename, "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
               }
               catch (Exception ex)
               {
                 MessageBox.Show("Something went wrong while parsing the mesh data!\n\n Error: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
               }
-
-              MessageBox.Show("Successfully converted mesh: " + strFilename, "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             break;
 
@@ -399,9 +395,15 @@ namespace MeshConverter
 
     private void WriteErrorReport()
     {
+      string filename = "MeshConverter_ErrorReport.txt";
+      if (File.Exists(filename))
+      {
+        File.Delete(filename);
+      }
+
       if (Errors.Count > 0)
       {
-        FileStream fw = new FileStream("MeshConverter_ErrorReport.txt", FileMode.Create);
+        FileStream fw = new FileStream(filename, FileMode.Create);
         StreamWriter sw = new StreamWriter(fw);
 
         for (int i = 0; i < Errors.Count; i++)
