@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -32,28 +33,28 @@ namespace MeshConverter.Tests
             var messages = new List<string>();
             var target = Get<Button>(button);
             Get<TabControl>("tabControl1").SelectedTab = (TabPage)target.Parent;
+            // The file dialog is first sent to the file's folder, as its start folder may be gone.
+            string typed = dialogPath == null ? null : Path.GetDirectoryName(dialogPath);
             var timer = new Timer { Interval = 50 };
-            bool busy = false;
             timer.Tick += (s, e) =>
             {
-                if (busy) return;
-                busy = true;
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                var forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray();
+                var box = forms.FirstOrDefault(f => f.GetType().Name.Contains("MessageBox"));
+                var dialog = forms.FirstOrDefault(f => All(f).Any(c => c is Label && c.Text == "File name:"));
+                if (box != null)
                 {
-                    if (f.GetType().Name.Contains("MessageBox"))
-                    {
-                        var text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                        messages.Add(f.Text + ": " + text?.GetValue(f));
-                        f.Close();
-                    }
-                    else if (dialogPath != null && All(f).Any(c => c is Label && c.Text == "File name:"))
-                    {
-                        All(f).First(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = dialogPath;
-                        dialogPath = null;
-                        All(f).OfType<Button>().First(b => b.Text == "Open").PerformClick();
-                    }
+                    // A box raised by the file dialog itself is closed without being recorded.
+                    var text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    if (dialog == null) messages.Add(box.Text + ": " + text?.GetValue(box));
+                    box.Close();
                 }
-                busy = false;
+                else if (dialog != null && typed != null)
+                {
+                    All(dialog).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = typed;
+                    // Posted, so that a box the click opens runs its loop outside this tick.
+                    dialog.BeginInvoke((Action)All(dialog).OfType<Button>().First(b => b.Text == "Open").PerformClick);
+                    typed = dialogPath;
+                }
             };
             timer.Start();
             try
