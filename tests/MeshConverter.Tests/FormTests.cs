@@ -20,9 +20,9 @@ namespace MeshConverter.Tests
             return path;
         }
 
-        static byte[] Mesh0A(string mif = "mif text")
+        static byte[] Mesh0A()
         {
-            return Build(0x0A, MifData(mif), Faces(false));
+            return Build(0x0A, MifData("mif text"), Faces(false));
         }
 
         public void Dispose()
