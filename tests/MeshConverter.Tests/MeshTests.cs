@@ -19,6 +19,16 @@ namespace MeshConverter.Tests
         }
 
         [Fact]
+        public void Only_a_mesh_parsed_from_version_10_leaves_out_the_section_names()
+        {
+            Mesh mesh0A = Mesh.Parse(Build(0x0A, Faces(false)));
+            Mesh mesh0B = Mesh.Parse(Build(0x0B, Faces(true)));
+
+            Assert.False(ChunksOf(mesh0A.GetBytes()).ContainsKey(13));
+            Assert.True(ChunksOf(mesh0B.GetBytes()).ContainsKey(13));
+        }
+
+        [Fact]
         public void An_element_count_past_the_data_throws()
         {
             Assert.Throws<InvalidDataException>(() => Mesh.Parse(Build(0x0B, Chunk(5, Ints(1000, 0)))));

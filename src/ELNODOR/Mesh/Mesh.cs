@@ -13,10 +13,10 @@ namespace ELNODOR.Mesh
     {
         private static readonly char[] Header = { 'M', 'S', 'H' };
         /// <summary>
-        /// Static, so it is shared by every Mesh: the last Parse call decides whether any later
-        /// GetBytes writes the section-name chunk.
+        /// Set by Parse for a version-10 source, so that this mesh's GetBytes skips the
+        /// section-name chunk.
         /// </summary>
-        private static bool bIsMSH0A = false;
+        private bool bIsMSH0A = false;
         public byte[] Portals;
         public byte[] PhysicsMesh;
         public byte[] Contours;
@@ -178,12 +178,12 @@ namespace ELNODOR.Mesh
 
             // Version 10 is remembered so GetBytes skips the section-name chunk, and versions 10
             // and 11 are written back as version 2.
-            bIsMSH0A = version == BoundingBoxID;
+            bool isMSH0A = version == BoundingBoxID;
             if (version == BoundingBoxID || version == BlendedFacesID)
                 version = 2;
 
             return new Mesh(version, mif, physicsMesh, mifTextData, vertices, faceData, drawCalls, skeleton, materials,
-                            hitboxes, contours, boundingBox, blendedFaces, portals, sectionName);
+                            hitboxes, contours, boundingBox, blendedFaces, portals, sectionName) { bIsMSH0A = isMSH0A };
         }
 
         private static short[,] ParseBlendedFaces(byte[] buffer, int offset = 0)
