@@ -16,7 +16,7 @@ namespace MeshConverter
   {
 
     /// <summary>
-    /// Paths of type 0x0A files found in the current folder run, in visit order; the 0A report
+    /// Paths of type 0x0A files converted in the current folder run, in visit order; the 0A report
     /// writes the first count0A entries, so this list and count0A must grow together.
     /// </summary>
     List<string> Files0A = new List<string>();
@@ -216,11 +216,6 @@ namespace MeshConverter
           // set values for 0A Mesh
           case 0x0A:
             {
-              // The file is recorded as converted before parsing; if parsing or writing fails, it
-              // still appears in the 0A report.
-              Files0A.Add(strFilename);
-              count0A++;
-
               try
               {
                 // load mesh as is...
@@ -233,6 +228,8 @@ namespace MeshConverter
                 // write old data
                 byte[] MeshData = m.GetBytes();
                 File.WriteAllBytes(strFilename, MeshData);
+                Files0A.Add(strFilename);
+                count0A++;
               }
               catch (Exception ex)
               {
@@ -244,9 +241,6 @@ namespace MeshConverter
           // set values for 0B Mesh
           case 0x0B:
             {
-              Files0B.Add(strFilename);
-              count0B++;
-
               try
               {
                 // load mesh as is...
@@ -259,6 +253,8 @@ namespace MeshConverter
                 // write old data
                 byte[] MeshData = m.GetBytes();
                 File.WriteAllBytes(strFilename, MeshData);
+                Files0B.Add(strFilename);
+                count0B++;
               }
               catch (Exception ex)
               {
