@@ -83,9 +83,19 @@ namespace MeshConverter
         txtPathSingle.Text = dlg.FileName;
 
         // The whole file is read twice: once here for the header byte and once inside Mesh.Parse.
-        // A file shorter than 4 bytes throws at file[3].
+        // A file that Mesh.Parse rejects, one shorter than 4 bytes included, is reported and the
+        // load stops before file[3] is read.
         byte[] file = File.ReadAllBytes(txtPathSingle.Text);
-        Mesh mesh = Mesh.Parse(file);
+        Mesh mesh;
+        try
+        {
+          mesh = Mesh.Parse(file);
+        }
+        catch (Exception ex)
+        {
+          MessageBox.Show("Something went wrong while parsing the mesh data!\n\n Error: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+          return;
+        }
         if (mesh.MifTextData != null) tbMIF.Text = mesh.MifTextData.Text;
 
         // Byte 3 holds the format version; 0x0A and 0x0B can be converted, 0x02 disables Convert,
@@ -509,8 +519,10 @@ namespace MeshConverter
             MessageBox.Show("Mesh contains no bones!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
           }
         }
-        catch
-        { }
+        catch (Exception ex)
+        {
+          MessageBox.Show("Something went wrong while parsing the mesh data!\n\n Error: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
       }
     }
 
@@ -577,8 +589,10 @@ namespace MeshConverter
           MessageBox.Show("Mesh saved to " + sMain, "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
       }
-      catch
-      { }
+      catch (Exception ex)
+      {
+        MessageBox.Show("Something went wrong while parsing the mesh data!\n\n Error: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+      }
     }
 
     private void button4_Click(object sender, EventArgs e)
