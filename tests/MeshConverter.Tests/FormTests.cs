@@ -88,6 +88,7 @@ namespace MeshConverter.Tests
             string wrongPath = Write("wrong.msh", wrong);
             string cutPath = Write("cut.msh", cut);
             string text = Write("a.txt", Mesh0A());
+            string tiny = Write("tiny.msh", Encoding.ASCII.GetBytes("MSH"));
             using (var ui = new Ui())
             {
                 var path = ui.Get<TextBox>("txtPathSingle");
@@ -97,6 +98,8 @@ namespace MeshConverter.Tests
                 Assert.StartsWith("Error: Something went wrong while parsing", ui.Click("cmdConvertSingle").Single());
                 path.Text = text;
                 Assert.Equal(new[] { "Error: File is not a mesh." }, ui.Click("cmdConvertSingle"));
+                path.Text = tiny;
+                Assert.Empty(ui.Click("cmdConvertSingle"));
             }
             Assert.Equal(wrong, File.ReadAllBytes(wrongPath));
             Assert.Equal(cut, File.ReadAllBytes(cutPath));
