@@ -143,9 +143,8 @@ namespace ELNODOR.Mesh
                         vertices = VertexArray.Parse(chunkBuffer);
                         break;
                     case FacesID:
-                        // The version byte is compared against chunk-id constants: versions 2 and
-                        // 11 read draw calls in the extended layout.
-                        ParseFacesDrawCalls(chunkBuffer, out faceData, out drawCalls, 0, version == BlendedFacesID || (version == PhysicsMeshID));
+                        // Versions 2 and 11 read draw calls in the extended layout.
+                        ParseFacesDrawCalls(chunkBuffer, out faceData, out drawCalls, 0, version == 2 || version == 0x0B);
                         break;
                     case BonesID:
                         skeleton = Bone.ParseMany(chunkBuffer);
@@ -178,8 +177,8 @@ namespace ELNODOR.Mesh
 
             // Version 10 is remembered so GetBytes skips the section-name chunk, and versions 10
             // and 11 are written back as version 2.
-            bool isMSH0A = version == BoundingBoxID;
-            if (version == BoundingBoxID || version == BlendedFacesID)
+            bool isMSH0A = version == 0x0A;
+            if (version == 0x0A || version == 0x0B)
                 version = 2;
 
             return new Mesh(version, mif, physicsMesh, mifTextData, vertices, faceData, drawCalls, skeleton, materials,
