@@ -287,8 +287,7 @@ namespace ELNODOR.Mesh
         {
             BinaryReader reader = new BinaryReader(new MemoryStream(buffer, offset, buffer.Length - offset));
             int length = reader.ReadInt32();
-            string mif = System.Text.Encoding.ASCII.GetString(reader.ReadBytes(length));
-            return mif;
+            return System.Text.Encoding.ASCII.GetString(reader.ReadBytes(length));
         }
 
         public byte[] GetBytes()
@@ -471,16 +470,9 @@ namespace ELNODOR.Mesh
 
             writer.Write(this.BlendedFaces.GetLength(0));
 
-            var shorts = this.BlendedFaces;
-            int a = shorts.GetUpperBound(0);
-            int b = shorts.GetUpperBound(1);
-            for (int i = shorts.GetLowerBound(0); i <= a; i++)
+            foreach (short index in this.BlendedFaces)
             {
-                for (int j = shorts.GetLowerBound(1); j <= b; j++)
-                {
-                    short val = shorts[i, j];
-                    writer.Write(val);
-                }
+                writer.Write(index);
             }
 
             return stream.ToArray();

@@ -140,10 +140,9 @@ namespace ELNODOR.Mesh
                 writer.Write(b_Name.Length);
                 writer.Write(b_Name);
 
-                int l_values_count = Values.Length;
                 // Chooses the tag from the array length so that a read and a write round-trip; any
                 // other length throws before the values are written.
-                switch (l_values_count)
+                switch (Values.Length)
                 {
                     case 1:
                         writer.Write(FloatId);
