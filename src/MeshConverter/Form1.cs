@@ -199,8 +199,8 @@ namespace MeshConverter
       // The version byte at position 3 exists only when the file is longer than 3 bytes.
       if (file.Length > 3)
       {
-        file.Position = 3; //skip origin
-        byte Header = r.ReadByte();
+        file.Position = 3; //skip "MSH"
+        byte version = r.ReadByte();
         // The stream must be closed before File.ReadAllBytes and File.WriteAllBytes below reopen
         // the same path.
         r.Close();
@@ -221,7 +221,7 @@ namespace MeshConverter
         // Forces a repaint now, since the UI thread stays busy for the whole folder walk.
         lbConvertedFile.Update();
 
-        switch (Header)
+        switch (version)
         {
           // set values for 0A Mesh
           case 0x0A:
@@ -278,7 +278,7 @@ namespace MeshConverter
             {
               Errors.Add(strFilename);
               // Two-digit hex of the rejected version byte, e.g. 7 becomes "0x07".
-              Versions.Add("0x" + Header.ToString("X2"));
+              Versions.Add("0x" + version.ToString("X2"));
             }
             break;
         }
@@ -315,12 +315,12 @@ namespace MeshConverter
 
       if (file.Length > 3)
       {
-        file.Position = 3; //skip origin
-        byte Header = r.ReadByte();
+        file.Position = 3; //skip "MSH"
+        byte version = r.ReadByte();
         r.Close();
         file.Close();
 
-        switch (Header)
+        switch (version)
         {
           // set values for 0A Mesh
           case 0x0A:
